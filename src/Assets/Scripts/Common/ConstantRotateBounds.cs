@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ConstantRotateBounds : GameBaseBehaviour {
+
+    public float Speed;
+    public Vector3 Axis = Vector3.up;
+
+    // Update is called once per frame
+    void Update()
+    {
+        CachedTransform.RotateAround(collider.bounds.center, Vector3.up, Speed * Time.deltaTime);
+    }
+}
