@@ -1,0 +1,11 @@
+namespace Assets.Scripts.GUI
+{
+    public enum MainMenuState
+    {
+        MainScreen,
+        LevelSelection,
+        Options,
+        Extras,
+        ModeSelection
+    }
+}
