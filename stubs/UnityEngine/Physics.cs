@@ -109,6 +109,14 @@ namespace UnityEngine
             var offset = new Vector3((p.x - Screen.width / 2f) * unitsPerPixel, (p.y - Screen.height / 2f) * unitsPerPixel, 0f);
             return new Ray(transform.position + transform.rotation * offset, transform.rotation * Vector3.forward);
         }
+
+        /// <summary>Host: where a world point shows on the screen (pixels, y up).</summary>
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            float pixelsPerUnit = Screen.height / (2f * orthographicSize);
+            var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            return new Vector3(Screen.width / 2f + local.x * pixelsPerUnit, Screen.height / 2f + local.y * pixelsPerUnit, local.z);
+        }
     }
 
     public static class Screen

@@ -8,6 +8,6 @@ public class ConstantRotateBounds : GameBaseBehaviour {
     // Update is called once per frame
     void Update()
     {
-        CachedTransform.RotateAround(collider.bounds.center, Vector3.up, Speed * Time.deltaTime);
+        CachedTransform.RotateAround(collider.bounds.center, Axis, Speed * Time.deltaTime);
     }
 }
