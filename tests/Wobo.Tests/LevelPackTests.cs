@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-namespace Wobo.Tests
+namespace WoboTests
 {
     public class LevelPackTests : Scene
     {

@@ -5,7 +5,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-namespace Wobo.Tests
+namespace WoboTests
 {
     public class LevelTests : Scene
     {

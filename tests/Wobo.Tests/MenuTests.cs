@@ -4,7 +4,7 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-namespace Wobo.Tests
+namespace WoboTests
 {
     public class MenuTests : Scene
     {

@@ -2,7 +2,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-namespace Wobo.Tests
+namespace WoboTests
 {
     public class OptionsTests : Scene
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Wobo.Tests
+namespace WoboTests
 {
     /// <summary>
     /// Each test starts on an empty scene with fresh saved data in its own PlayerPrefs file,
