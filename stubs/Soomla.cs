@@ -7,7 +7,6 @@ namespace Soomla.Store
 {
     public class PurchasableVirtualItem
     {
-        public string ItemId;
     }
 
     public class StoreEvents

@@ -76,8 +76,6 @@ namespace UnityEngine
             Host.Register(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
@@ -183,7 +181,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() where T : Component { return _gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() where T : Component { return _gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
     }
 
     public class Behaviour : Component

@@ -47,10 +47,8 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
 
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics
@@ -70,7 +68,7 @@ namespace UnityEngine
                 float d;
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || !c.bounds.IntersectRay(ray, out d)) continue;
                 if (d <= maxDistance && d < hitInfo.distance)
-                    hitInfo = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+                    hitInfo = new RaycastHit { collider = c, distance = d };
             }
             return hitInfo.collider != null;
         }

@@ -17,7 +17,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, LeftArrow, RightArrow,
-        A, D, S, W, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
+        A, D, S, W
     }
 
     public static class Input
@@ -173,9 +173,9 @@ namespace UnityEngine
         public static void Quit() { Host.QuitRequested = true; }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { CancelOnInput }
 
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieScalingMode { AspectFit }
 
     public static class Handheld
     {

@@ -108,8 +108,9 @@ namespace WoboTests
             Assert.True(pan.BaseMesh.enabled);
             GameManager.Instance.CinematicsDisplayed = true;
             Assert.False(pan.BaseMesh.enabled || pan.ButtonMesh.enabled);
-            InputManager.AttachDevice(new InputDevice());
             GameManager.Instance.CinematicsDisplayed = false;
+            Assert.True(pan.BaseMesh.enabled);
+            InputManager.AttachDevice(new InputDevice());
             Assert.False(pan.BaseMesh.enabled);
         }
 

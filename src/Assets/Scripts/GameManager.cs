@@ -89,6 +89,19 @@ public class GameManager : Singleton<GameManager>
     {
         Controls = new Controls();
         _servicesManager = ServicesManager.Instance;
+        InputManager.OnDeviceAttached += GamepadChanged;
+        InputManager.OnDeviceDetached += GamepadChanged;
+    }
+
+    void OnDestroy()
+    {
+        InputManager.OnDeviceAttached -= GamepadChanged;
+        InputManager.OnDeviceDetached -= GamepadChanged;
+    }
+
+    private void GamepadChanged(InputDevice device)
+    {
+        EventManager.FireEvent(new UpdateGuiVisibilityEvent(this));
     }
 
     void Start()
