@@ -185,19 +185,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool _enabled = true;
-
-        public bool enabled
-        {
-            get { return _enabled; }
-            set
-            {
-                if (_enabled == value) return;
-                _enabled = value;
-                var mb = this as MonoBehaviour;
-                if (value && mb != null && mb.awoken && gameObject.activeInHierarchy) Host.Send(mb, "OnEnable");
-            }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
