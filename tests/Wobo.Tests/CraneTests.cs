@@ -64,7 +64,9 @@ namespace WoboTests
             Press(KeyCode.Return);
             Assert.Null(GameManager.Instance.GetCapturedInput(false));
             Assert.False(Button(crane).activeSelf);
+            GameManager.Instance.CaptureInput(proxy);
             Host.Run(4.2f);
+            Assert.Same(proxy, GameManager.Instance.GetCapturedInput(true));
             Assert.Equal(1f, Foot(crane, "FootLeft").x, 4);
             Assert.Equal(-1f, Foot(crane, "FootRight").x, 4);
             Assert.Equal(new object[] { crane }, finished);

@@ -154,6 +154,9 @@ namespace WoboTests
             Assert.Same(back, container.GetClickableOnPosition(new Vector2(10, 10)));
             front.ZIndex = 1;
             Assert.Same(front, container.GetClickableOnPosition(new Vector2(10, 10)));
+            container.Visible = false;
+            Assert.Null(container.GetClickableOnPosition(new Vector2(10, 10)));
+            container.Visible = true;
 
             front.FadeOut();
             back.FadeOut();

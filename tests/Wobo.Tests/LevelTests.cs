@@ -58,6 +58,17 @@ namespace WoboTests
         }
 
         [Fact]
+        public void ALoadedLevelsOwnGameManagerScoresAgainstThatLevelsParTime()
+        {
+            GameManager.Instance.LoadLevel(1, false);
+            Host.Reset();
+            Make<GameManager>("GameManager");
+            Make<LevelPackEpisode1>("LevelPack", p => p.Thumbnails = new Material[8]);
+            GameState.CurrentLevelTime = TimeSpan.FromSeconds(200);
+            Assert.Equal(1000, Make<CurrentLevelState>("LevelState").GetScoreLines(true)[7].Score);
+        }
+
+        [Fact]
         public void SavedProgressIsEncryptedAndReadBackByANewProcess()
         {
             GameState.UpdateLevelBestScore(1, 5000);

@@ -106,6 +106,7 @@ namespace WoboTests
             Host.Run(1f);
             Assert.Equal(Wobo.ControlFlags.None, wobo.Controllable);
             Assert.Equal(new[] { 1, 1 }, Host.LevelsRequested);
+            Assert.InRange(GameState.CurrentLevelTime.TotalSeconds, 0, 1);
         }
 
         [Fact]

@@ -29,7 +29,7 @@ public class GameManager : Singleton<GameManager>
     private bool _cinematicsDisplayed, _menuDisplayed, _levelFinishedDisplayed, _allowGUI = true;
 
     public Controls Controls { get; private set; }
-    public int CurrentLevelIndex { get; private set; }
+    public int CurrentLevelIndex { get { return GameState.CurrentLevel; } }
     public bool UsePostprocess { get; set; }
     public bool UseSpecularShaders { get; set; }
 
@@ -142,7 +142,6 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void LoadLevel(int levelIndex, bool continuing)
     {
-        CurrentLevelIndex = levelIndex;
         GameState.CurrentLevel = levelIndex;
         if (!continuing)
         {

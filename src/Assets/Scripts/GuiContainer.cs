@@ -61,6 +61,11 @@ public class GuiContainer : GuiObject
 
 	public override GuiObject GetClickableOnPosition(Vector2 pos)
 	{
+		if (!this.IsDrawn)
+		{
+			return null;
+		}
+
 		SortIfNeeded();
 		foreach (var child in this.children)
 		{

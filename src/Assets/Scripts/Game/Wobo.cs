@@ -16,11 +16,12 @@ public class Wobo : GameBaseBehaviour
     public ControlFlags Controllable = ControlFlags.All;
 
     /// <summary>
-    /// The Wobo loses control and the level is loaded again.
+    /// The Wobo loses control and the level is loaded again, its time from zero.
     /// </summary>
     public void Die()
     {
         Controllable = ControlFlags.None;
+        GameState.CurrentLevelTime = TimeSpan.Zero;
         Application.LoadLevel(Application.loadedLevel);
     }
 }

@@ -59,7 +59,11 @@ namespace Assets.Scripts.Triggers
                 return;
             }
 
-            Targets[_current].DismissGUI();
+            if (GameManager.Instance.GetCapturedInput(false) == Targets[_current])
+            {
+                Targets[_current].DismissGUI();
+            }
+
             _current = -1;
         }
     }
