@@ -105,6 +105,23 @@ namespace WoboTests
         }
 
         [Fact]
+        public void ADialogueTriggeredDuringACinematicEndsItAndGivesControlBackAfterwards()
+        {
+            script.UseCinematics = true;
+            var next = new DialogueScript { DialogueName = "Next" };
+            next.Lines.Add(new DialogueLine { Speaker = SpeakerName.Wobo, DialogueLineText = "Hm", DialogueLineTimeout = 1 });
+            director.Scripts = new[] { script, next };
+            director.Trigger(0, null);
+            Host.Run(.5f);
+            director.Trigger(1, null);
+            Assert.False(overseer.DialogueCanvas.gameObject.activeSelf);
+            Assert.False(GameManager.Instance.CinematicsDisplayed);
+            Host.Run(3f);
+            Assert.Equal(Wobo.ControlFlags.All, wobo.Controllable);
+            Assert.Equal(1, post.Triggered);
+        }
+
+        [Fact]
         public void ASkipRestoresControlAndRunsThePostTriggerLater()
         {
             script.UseCinematics = script.CanBeSkipped = true;

@@ -47,6 +47,17 @@ namespace WoboTests
         }
 
         [Fact]
+        public void ALongObjectiveIsHeldForItsTimeOutAfterItsLastLineThenHidden()
+        {
+            var pager = MakePager();
+            Send(PagerMessageType.ObjectiveUpdate, "1\n2\n3\n4\n5\n6\n7", 1f);
+            Host.Run(3.5f);
+            Assert.Equal("4\n5\n6\n7\n", pager.Text.text);
+            Host.Run(1.2f);
+            Assert.False(pager.Pager.activeSelf);
+        }
+
+        [Fact]
         public void QueuedMessagesFollowAndANewCountdownDropsTheQueuedOnes()
         {
             var pager = MakePager();

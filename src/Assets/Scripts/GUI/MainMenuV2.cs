@@ -244,7 +244,7 @@ namespace Assets.Scripts.GUI
                 return;
             }
 
-            if (allowExitGame && GameManager.Instance.Controls.Back() || Input.GetKeyDown(KeyCode.Escape))
+            if (allowExitGame && (GameManager.Instance.Controls.Back() || Input.GetKeyDown(KeyCode.Escape)))
             {
                 Application.Quit();
                 return;

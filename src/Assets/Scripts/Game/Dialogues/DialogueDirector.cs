@@ -124,6 +124,11 @@ namespace Assets.Scripts.Game.Dialogues
             var script = Scripts[ triggerState ];
             if ( script.IsEnabled )
             {
+                if ( _cancellable && Scripts[ _lastDialogueID ].UseCinematics )
+                {
+                    GameManager.Instance.ActiveCamera.gameObject.GetComponentInChildren< CinematicsCamera >().TurnCinematicsOff();
+                    CinematicCancelled( null );
+                }
                 _lastDialogueID = triggerState;
                 _lastDialogue = StartDialogue( triggerState );
                 StartCoroutine( _lastDialogue );

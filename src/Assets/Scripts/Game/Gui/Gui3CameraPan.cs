@@ -46,7 +46,7 @@ public class Gui3CameraPan : Gui3DragArea
             !GameManager.Instance.GamepadConnected &&
             !GameManager.Instance.LevelFinishedDisplayed &&
             GameManager.Instance.AllowGUI &&
-            (GameManager.Instance.ActiveCamera.TmpLookArea == null);
+            (GameManager.Instance.ActiveCamera == null || GameManager.Instance.ActiveCamera.TmpLookArea == null);
 
         BaseMesh.enabled = show;
         ButtonMesh.enabled = show;

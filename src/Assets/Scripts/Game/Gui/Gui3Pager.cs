@@ -198,7 +198,7 @@ namespace Assets.Scripts.Game.Gui3
             time.Add(ANIM_TIME);
             time.Add(ANIM_TIME);
             time.Add(1.5f);
-            for (int i = 0; i < 3; i++)
+            for (int i = 1; i < Math.Max(text.Length, MAX_LINES); i++)
                 time.Add(ANIM_TIME);
 
             time.Add(_data.TimeOut);

@@ -360,7 +360,7 @@ public class NewPathFinder : Singleton<NewPathFinder>
         SplitGaps(staticGap, bounds);
     }
 
-    private void CopyGaps(List<PathBounds>[] src, List<PathBounds>[] dst)
+    private void CopyGaps(List<PathBounds>[] src, ref List<PathBounds>[] dst)
     {
         dst = new List<PathBounds>[src.Length];
 
@@ -490,6 +490,7 @@ public class NewPathFinder : Singleton<NewPathFinder>
                     }
                     heuristic = CalculateHeuristic(step.Destination, targetTile);
                     openTiles.Remove(step.Destination);
+                    exploredTiles[step.Destination] = new NodeData(cost, heuristic, new NewPathStep(step.StepType, currentTile));
                 }
                 else
                 {
