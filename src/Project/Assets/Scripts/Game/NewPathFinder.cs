@@ -101,16 +101,16 @@ public class NewPathFinder : Singleton<NewPathFinder>
 
         currentGaps = new List<PathBounds>[maxColumn + 1];
 
-        DynamicPathFinderObject[] staticPathObjs = FindObjectsOfType(typeof(DynamicPathFinderObject)) as DynamicPathFinderObject[];
+        DynamicPathFinderObject[] dynamicPathObjs = FindObjectsOfType(typeof(DynamicPathFinderObject)) as DynamicPathFinderObject[];
 
-        dynamicObjects = new List<DynamicPathFinderObject>(staticPathObjs.Length*2);
+        dynamicObjects = new List<DynamicPathFinderObject>(dynamicPathObjs.Length*2);
 
-        for (int i = 0; i < staticPathObjs.Length; ++i)
+        for (int i = 0; i < dynamicPathObjs.Length; ++i)
         {
-            dynamicObjects.Add(staticPathObjs[i]);
+            dynamicObjects.Add(dynamicPathObjs[i]);
         }
 
-        staticPathObjs = null; // ready to be GCollected
+        dynamicPathObjs = null; // ready to be GCollected
 
         objectsInColumns = new List<DynamicPathFinderObject>[maxColumn + 1];
 
