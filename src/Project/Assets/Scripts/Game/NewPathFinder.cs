@@ -542,9 +542,7 @@ public class NewPathFinder : Singleton<NewPathFinder>
 
         CombineSteps(path);
 
-        PathResult result = new PathResult(bestTile == targetTile, path);
-
-        return result;
+        return new PathResult(bestTile == targetTile, path);
     }
 
     private void CombineSteps(List<PathStepVector> path)
@@ -722,9 +720,7 @@ public class NewPathFinder : Singleton<NewPathFinder>
 
     private float CalculateCostDelta(Point parent, Point tile)
     {
-        float delta = Vector3.Distance(GapToPos(parent), GapToPos(tile));
-
-        return delta;
+        return Vector3.Distance(GapToPos(parent), GapToPos(tile));
     }
 
     private float CalculateHeuristic(Point from, Point target)
